@@ -1,0 +1,12 @@
+namespace GooglePlayGames.BasicApi
+{
+    public enum DataSource
+    {
+        /// <summary>
+        /// ReadCacheOrNetwork is 0, so it is the default value.
+        /// </summary>
+        ReadCacheOrNetwork = 0,
+        ReadNetworkOnly = 1,
+
+    }
+}
