@@ -17,9 +17,9 @@ public class DropitSave : MonoBehaviour {
 
     public void SaveBoard()
     {
-        // Nothing is written before the tutorial reaches CHALLENGE_POWERUP, so any earlier save is
+        // Nothing is written before the tutorial reaches rainbow, so any earlier save is
         // left as it was.
-        if (TutorialManager.instance.tutorialStep < TutorialManager.TUTORIAL.CHALLENGE_POWERUP) {
+        if (TutorialManager.instance.tutorialStep < TutorialManager.TutoStep.rainbow) {
             return;
         }
 
@@ -172,7 +172,7 @@ public class DropitSave : MonoBehaviour {
 
     public void SavePiece(PuzzlePiece piece, string id)
     {
-        if (TutorialManager.instance.tutorialStep < TutorialManager.TUTORIAL.CHALLENGE_POWERUP) {
+        if (TutorialManager.instance.tutorialStep < TutorialManager.TutoStep.rainbow) {
             return;
         }
 			// Only the two variations are stored, left first, so the piece must have both bits.

@@ -393,7 +393,7 @@ public class PuzzleGrid : MonoBehaviour {
 
         // Achievement progress is reported only for the highest tier the total score reaches.
         // Thresholds are 100, 200, 300, 400 and 1000, mapped to ids 0 to 4.
-        int totalPoints = VeltenixFlowArcade.instance.getScore();
+        int totalPoints = TorroDorArcade.instance.getScore();
         if (totalPoints >= 1000) 
         {
             AFBase.GameServices.instance.ReportProgress(4, 100.0f);
