@@ -45,6 +45,21 @@ namespace UnityEngine
             Call(target, method, null, false);
         }
 
+        /// <summary>For the host: every object of the scene, in the order they were made.</summary>
+        public static List<GameObject> Objects()
+        {
+            return GameObject.all.ToList();
+        }
+
+        /// <summary>For the host: calls a method on every MonoBehaviour of an object, active or
+        /// not.</summary>
+        public static void CallAll(GameObject go, string method, object value)
+        {
+            foreach (Component c in go.components.ToArray())
+                if (c is MonoBehaviour mb)
+                    Call(mb, method, value, true);
+        }
+
         static void Frame()
         {
             frame++;

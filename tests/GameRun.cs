@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+
+namespace Tests
+{
+    /// <summary>Runs the built start program as its own process with a fresh data folder, a
+    /// fixed seed and a command script, and keeps what it printed.</summary>
+    public class GameRun
+    {
+        public readonly string Data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        public string Output = "";
+
+        public const string PastTutorial = "TutoState=14";
+
+        public GameRun(params string[] prefs)
+        {
+            Directory.CreateDirectory(Path.Combine(Data, "ES2"));
+            File.WriteAllLines(Path.Combine(Data, "PlayerPrefs.txt"), prefs);
+        }
+
+        public GameRun Save(string key, string text)
+        {
+            File.WriteAllText(Path.Combine(Data, "ES2", key + ".txt"), text);
+            return this;
+        }
+
+        public string Run(string script, int seed = 1)
+        {
+            string dll = Path.Combine(AppContext.BaseDirectory, "Start.dll");
+            ProcessStartInfo info = new ProcessStartInfo("dotnet", $"\"{dll}\" --data \"{Data}\" --seed {seed}")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                UseShellExecute = false,
+            };
+            using Process p = Process.Start(info);
+            System.Threading.Tasks.Task<string> read = p.StandardOutput.ReadToEndAsync();
+            p.StandardInput.Write(script.Replace("; ", "\n") + "\n");
+            p.StandardInput.Close();
+            if (!p.WaitForExit(120000))
+                p.Kill();
+            Output = read.Result;
+            return Output;
+        }
+
+        /// <summary>The output of one command, up to the next command's echo.</summary>
+        public string After(string command, int occurrence = 1)
+        {
+            int at = -1;
+            for (int i = 0; i < occurrence; i++)
+                at = Output.IndexOf("> " + command + "\n", at + 1, StringComparison.Ordinal);
+            if (at < 0)
+                return "";
+            int end = Output.IndexOf("\n> ", at + 2, StringComparison.Ordinal);
+            return end < 0 ? Output.Substring(at) : Output.Substring(at, end - at + 1);
+        }
+
+        /// <summary>Row y of the picture in a show's output, columns from x = -1.</summary>
+        public static string Row(string shown, int y)
+        {
+            string prefix = y.ToString().PadLeft(3) + " |";
+            string line = shown.Split('\n').First(l => l.StartsWith(prefix));
+            return line.Substring(prefix.Length, line.Length - prefix.Length - 1);
+        }
+
+        /// <summary>The character at world cell (x, y) in a show's output.</summary>
+        public static char Cell(string shown, int x, int y)
+        {
+            return Row(shown, y)[x + 1];
+        }
+
+        public static string Label(string shown, string path)
+        {
+            string line = shown.Split('\n').FirstOrDefault(l => l.StartsWith(path + ": "));
+            return line?.Substring(path.Length + 2);
+        }
+
+        public Dictionary<string, string> Prefs()
+        {
+            return File.ReadAllLines(Path.Combine(Data, "PlayerPrefs.txt")).Where(l => l.Contains('='))
+                .ToDictionary(l => l.Substring(0, l.IndexOf('=')), l => l.Substring(l.IndexOf('=') + 1));
+        }
+
+        public bool Saved(string key)
+        {
+            return File.Exists(Path.Combine(Data, "ES2", key + ".txt"));
+        }
+
+        public string Load(string key)
+        {
+            return File.ReadAllText(Path.Combine(Data, "ES2", key + ".txt"));
+        }
+    }
+}
