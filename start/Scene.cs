@@ -19,6 +19,9 @@ namespace Start
 
         static readonly string[] colourNames = { "Violet", "Yellow", "Green", "Red", "Blue", "Lightblue", "Orange" };
 
+        // Buttons stand left of the board, out of the way of falling bits: physics ignores layers.
+        const float UiX = -20;
+
         static GameObject Obj(string name, GameObject parent, float x = 0, float y = 0)
         {
             GameObject go = new GameObject(name);
@@ -87,7 +90,10 @@ namespace Start
 
             // Objects the popups call into are made first and wired after.
             GameObject grid = Obj("PuzzleGrid", root);
-            GameObject containerObject = Obj("PuzzlePieceContainer", root, 2.5f, -2f);
+            // The slot sits at a half cell, and its bits 0.9 apart are spread a little so that they never
+            // share a cell, whether the piece lies flat or stands up.
+            GameObject containerObject = Obj("PuzzlePieceContainer", root, 2.5f, -2.5f);
+            containerObject.transform.localScale = new Vector3(1.12f, 1.12f, 1);
             PuzzlePieceContainer container = containerObject.AddComponent<PuzzlePieceContainer>();
 
             BuildPopups(container);
@@ -112,7 +118,7 @@ namespace Start
             particleManager.simpleParticle = Obj("SimpleParticle", particles).AddComponent<ParticleSystem>();
             particleManager.gemParticle = Obj("GemParticle", particles).AddComponent<ParticleSystem>();
 
-            GameObject menuConfig = Obj("MenuConfig", root);
+            GameObject menuConfig = Obj("MenuConfig", root, UiX);
             MenuConfig menu = menuConfig.AddComponent<MenuConfig>();
             menu.menu = Obj("Menu", menuConfig);
             Animator menuAnimator = menu.menu.AddComponent<Animator>();
@@ -137,8 +143,8 @@ namespace Start
             share.beatMyScoreText = Obj("BeatMyScore", shareCamera).AddComponent<UnityEngine.UI.Text>();
             share.scoreText = Obj("Score", shareCamera).AddComponent<UnityEngine.UI.Text>();
 
-            Button(root, "TEST_BUTTON", Obj("Test", root).AddComponent<TEST_BUTTON>(), "TestAction");
-            Label(Button(root, "PlayButton", gameManager, "play"), "Label", "", "Menu.Play");
+            Button(root, "TEST_BUTTON", Obj("Test", root).AddComponent<TEST_BUTTON>(), "TestAction", UiX, 1);
+            Label(Button(root, "PlayButton", gameManager, "play", UiX, 2), "Label", "", "Menu.Play");
             Label(root, "NextLabel", "", "Game.Next");
 
             Resources.Register("PuzzlePiece", piecePrefab);
@@ -149,7 +155,7 @@ namespace Start
 
         static void BuildPopups(PuzzlePieceContainer container)
         {
-            GameObject popups = Obj("Popups", root);
+            GameObject popups = Obj("Popups", root, UiX);
             popups.AddComponent<PopupManager>();
 
             GameObject quit = Obj("QuitScreen", popups);
@@ -291,7 +297,7 @@ namespace Start
             {
                 GameObject shadow = Obj("Shadow" + i, root);
                 shadow.tag = "ShadowPiece";
-                Visual(shadow, "shadow", 1);
+                Visual(shadow, "shadow", 10);
             }
 
             container.bombGridTargetSprite = Target("BombTarget");
@@ -313,7 +319,7 @@ namespace Start
             container.crossGrid = crossGrid.AddComponent<CrossBombSpriteManager>();
             container.crossGrid.container = container;
 
-            GameObject slot = Obj("CurrentPieceSlot", root, 2.5f, -2f);
+            GameObject slot = Obj("CurrentPieceSlot", root, 2.5f, -2.5f);
             CurrentPieceSlot currentSlot = slot.AddComponent<CurrentPieceSlot>();
             currentSlot.detail = Obj("Detail", slot);
             currentSlot.piece_container = container;
@@ -357,14 +363,14 @@ namespace Start
 
         static void BuildTutorialAndPowerUps(PuzzlePieceContainer container, Player player)
         {
-            GameObject powerUpsObject = Obj("PowerUps", root);
+            GameObject powerUpsObject = Obj("PowerUps", root, UiX, -4);
             PowerUpsManager powerUps = powerUpsObject.AddComponent<PowerUpsManager>();
             Dictionary<string, PowerUpButton> buttons = new Dictionary<string, PowerUpButton>();
             float x = 0;
             foreach (string id in new[] { "Reshuffle", "GridBomb", "CrossBomb" })
             {
-                GameObject go = Obj(id, powerUpsObject, x, -3.5f);
-                x += 2.5f;
+                GameObject go = Obj(id, powerUpsObject, x, 0);
+                x += 2;
                 go.AddComponent<BoxCollider2D>();
                 PowerUpButton button = go.AddComponent<PowerUpButton>();
                 button.id = id;

@@ -27,6 +27,23 @@ namespace Tests
             return this;
         }
 
+        /// <summary>Lays out the saved board: rows as show prints them, top row first, in the
+        /// letters of the sprites (V Y G R B L O, T a token, . empty).</summary>
+        public GameRun Board(params string[] rowsTopDown)
+        {
+            const string letters = ".VYGRBLO.T";
+            return Save("grid", string.Join("\n", rowsTopDown.Reverse().Select(r => string.Join(",", r.Select(ch => letters.IndexOf(ch))))));
+        }
+
+        /// <summary>A full 6x6 board in which no two neighbours share a colour, less the cells
+        /// given as (x, y).</summary>
+        public static string[] FullBoard(params (int x, int y)[] empty)
+        {
+            const string letters = ".VYGR";
+            return Enumerable.Range(0, 6).Reverse().Select(y => new string(Enumerable.Range(0, 6)
+                .Select(x => empty.Contains((x, y)) ? '.' : letters[(x + 2 * y) % 4 + 1]).ToArray())).ToArray();
+        }
+
         public string Run(string script, int seed = 1)
         {
             string dll = Path.Combine(AppContext.BaseDirectory, "Start.dll");
