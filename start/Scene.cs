@@ -125,7 +125,7 @@ namespace Start
             menuAnimator.AddState("Open", 0, null);
             menuAnimator.AddState("Closing", 0.3f, "Open", ScriptableObject.CreateInstance<AnimationMenuFinish>());
             menuAnimator.AddTransition("Close", "Closing");
-            Button(menu.menu, "Settings", menu, "OpenSettings");
+            Label(Button(menu.menu, "Settings", menu, "OpenSettings"), "Label", "", "Settings.Title");
             menu.menu.SetActive(false);
             Button(menuConfig, "MenuButton", menu, "OpenMenu");
 

@@ -1,0 +1,71 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>What shows in no output, checked on a scene built in this process: one scene
+    /// for the class, whose tests run one after another.</summary>
+    public class InProcessTests
+    {
+        static readonly object gate = new object();
+        static bool built;
+
+        static void Build()
+        {
+            lock (gate)
+            {
+                if (built)
+                    return;
+                Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-inproc-" + System.Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(Application.persistentDataPath);
+                UnityEngine.Random.InitState(1);
+                Start.Scene.Build();
+                Engine.Step(0.1f);
+                built = true;
+            }
+        }
+
+        static PuzzleBit Put(int x, int y)
+        {
+            PuzzleBit bit = PuzzlePiece.getBitFromPool().GetComponent<PuzzleBit>();
+            bit.SetVariation((PuzzleBit.VARIATION)((x + 2 * y) % 4 + 1));
+            bit.transform.parent = PuzzleGrid.instance.transform;
+            bit.transform.localPosition = new Vector3(x, y, 0);
+            bit.gameObject.SetActive(true);
+            bit.puzzleState = PuzzleBit.STATE.POSITIONED;
+            PuzzleGrid.instance._bits.Add(bit.gameObject);
+            PuzzleGrid.instance._grid[y, x] = bit.gameObject;
+            return bit;
+        }
+
+        [Fact]
+        public void AGameIsNotLostWhileBitsAreStillFalling()
+        {
+            Build();
+            PuzzleGrid grid = PuzzleGrid.instance;
+            for (int x = 0; x < 6; x++)
+                for (int y = 0; y < 6; y++)
+                    Put(x, y);
+            Assert.True(grid.CheckLooseCondition());
+            grid._grid[5, 2].GetComponent<PuzzleBit>().puzzleState = PuzzleBit.STATE.RELEASED;
+            Assert.False(grid.CheckLooseCondition());
+            grid.reset();
+            PuzzlePiece.reset();
+        }
+
+        [Fact]
+        public void TheSoundButtonShowsWhetherSoundIsOn()
+        {
+            Build();
+            JalreTo.Popup_Setting_Custom settings = Start.Scene.root.transform.Find("Popups/Popup_Setting_Custom").GetComponent<JalreTo.Popup_Setting_Custom>();
+            UISprite icon = settings.transform.Find("Button_Sound/Icon").GetComponent<UISprite>();
+            Assert.Equal("SettingsMuteToggleON", icon.spriteName);
+            settings.OnMuteClick();
+            Assert.Equal("SettingsMuteToggleOFF", icon.spriteName);
+            Assert.False(JalreTo.Audio.instance.soundOn);
+            settings.OnMuteClick();
+            Assert.Equal("SettingsMuteToggleON", icon.spriteName);
+        }
+    }
+}
