@@ -67,5 +67,60 @@ namespace Tests
             settings.OnMuteClick();
             Assert.Equal("SettingsMuteToggleON", icon.spriteName);
         }
+
+        [Fact]
+        public void InterstitialsKeepToTheSessionAndDayCapsAndSkipNoAdsPlayers()
+        {
+            Build();
+            AdsManager ads = AdsManager.instance;
+            ads.interstitial_time_cap = 0;
+            ads.interstitial_cap_per_session = 2;
+            ads.interstitial_cap_per_day = 3;
+            StringWriter output = new StringWriter();
+            TextWriter console = System.Console.Out;
+            System.Console.SetOut(output);
+            try
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    System.Threading.Thread.Sleep(5);
+                    ads.ShowInterstitialIfPossible();
+                }
+                Assert.Equal(2, Shown(output));
+                System.Threading.Thread.Sleep(5);
+                Engine.SendToAll("OnApplicationPause", false);
+                Assert.Equal(3, Shown(output));
+                System.Threading.Thread.Sleep(5);
+                Engine.SendToAll("OnApplicationPause", false);
+                Assert.Equal(3, Shown(output));
+                ads.interstitial_cap_per_day = 10;
+                PlayerPrefs.SetInt("noads", 1);
+                System.Threading.Thread.Sleep(5);
+                Engine.SendToAll("OnApplicationPause", false);
+                Assert.Equal(3, Shown(output));
+                PlayerPrefs.DeleteKey("noads");
+                Engine.SendToAll("OnApplicationPause", false);
+                Assert.Equal(4, Shown(output));
+            }
+            finally
+            {
+                System.Console.SetOut(console);
+            }
+        }
+
+        static int Shown(StringWriter output)
+        {
+            return System.Text.RegularExpressions.Regex.Matches(output.ToString(), "ads: interstitial").Count;
+        }
+
+        [Fact]
+        public void TheSharePictureIsTakenFromItsCamera()
+        {
+            Build();
+            GameManager.instance.eventTakeScreenshot();
+            Assert.NotNull(GameManager.instance.sharePicture);
+            Assert.Same(SharePictureTaker.instance.GetComponent<Camera>().targetTexture, RenderTexture.active);
+            Assert.Equal(JalreTo.TorroDorArcade.instance.getScore().ToString(), SharePictureTaker.instance.scoreText.text);
+        }
     }
 }
