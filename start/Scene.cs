@@ -134,7 +134,9 @@ namespace Start
             Label(player.lose_screen, "Text", "", "Lose.Title");
             player.lose_screen.SetActive(false);
 
-            OneShot(Obj("BlackScreen", root), "FadeOut", 0.5f, ScriptableObject.CreateInstance<BlackScreenClose>());
+            GameObject black = Obj("BlackScreen", root, 2.5f, 3);
+            Visual(black, "#", 100);
+            OneShot(black, "FadeOut", 0.5f, ScriptableObject.CreateInstance<BlackScreenClose>());
 
             GameObject shareCamera = Obj("ShareCamera", root);
             shareCamera.AddComponent<Camera>().targetTexture = new RenderTexture();

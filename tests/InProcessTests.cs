@@ -122,5 +122,70 @@ namespace Tests
             Assert.Same(SharePictureTaker.instance.GetComponent<Camera>().targetTexture, RenderTexture.active);
             Assert.Equal(JalreTo.TorroDorArcade.instance.getScore().ToString(), SharePictureTaker.instance.scoreText.text);
         }
+
+        [Fact]
+        public void StateBehavioursHideTheParentDoNothingOrMarkTheBitPositioned()
+        {
+            Build();
+            GameObject holder = new GameObject("Holder");
+            holder.SetActive(false);
+            GameObject tutorial = new GameObject("Tutorial");
+            tutorial.transform.parent = holder.transform;
+            Animator animator = tutorial.AddComponent<Animator>();
+            animator.AddState("End", 0.1f, "Idle", ScriptableObject.CreateInstance<AnimationTutorialEnd>(), ScriptableObject.CreateInstance<FinishAllTutorials>());
+            animator.AddState("Idle", 0, null);
+            PuzzleBit bit = PuzzlePiece.getBitFromPool().GetComponent<PuzzleBit>();
+            Animator bitAnimator = bit.gameObject.AddComponent<Animator>();
+            bitAnimator.AddState("Land", 0.1f, "Idle", ScriptableObject.CreateInstance<AnimationStateFix>());
+            bitAnimator.AddState("Idle", 0, null);
+            holder.SetActive(true);
+            bit.gameObject.SetActive(true);
+            bit.puzzleState = PuzzleBit.STATE.RELEASED;
+            Engine.Step(0.2f);
+            Assert.False(holder.activeSelf);
+            Assert.True(tutorial.activeSelf);
+            Assert.Equal(PuzzleBit.STATE.POSITIONED, bit.puzzleState);
+            bit.gameObject.SetActive(false);
+            Object.Destroy(bitAnimator);
+        }
+
+        [Fact]
+        public void AGemShakesEveryThreeToFiveSecondsAndTheBarSpriteKeepsItsColour()
+        {
+            Build();
+            GameObject gem = new GameObject("Gem");
+            Animator animator = gem.AddComponent<Animator>();
+            animator.AddState("Idle", 0, null);
+            animator.AddState("Shake", 0.1f, "Idle");
+            animator.AddTransition("GemShake", "Shake");
+            gem.AddComponent<GemShake>();
+            System.Collections.Generic.List<float> shakes = new System.Collections.Generic.List<float>();
+            for (float t = 0; t < 16; t += 0.1f)
+            {
+                Engine.Step(0.1f);
+                if (animator.GetCurrentAnimatorStateInfo(0).IsName("Shake") && (shakes.Count == 0 || t - shakes[shakes.Count - 1] > 0.5f))
+                    shakes.Add(t);
+            }
+            Assert.InRange(shakes.Count, 3, 5);
+            Assert.InRange(shakes[0], 2.8f, 5.2f);
+            for (int i = 1; i < shakes.Count; i++)
+                Assert.InRange(shakes[i] - shakes[i - 1], 2.8f, 5.2f);
+            // Off, the chain stops; back on, a fresh wait of at least three seconds begins.
+            gem.SetActive(false);
+            Engine.Step(6);
+            gem.SetActive(true);
+            for (int i = 0; i < 25; i++)
+            {
+                Engine.Step(0.1f);
+                Assert.False(animator.GetCurrentAnimatorStateInfo(0).IsName("Shake"));
+            }
+
+            GameObject bar = new GameObject("Bar");
+            UISprite sprite = bar.AddComponent<UISprite>();
+            RainbowBarColorSwitcher switcher = bar.AddComponent<RainbowBarColorSwitcher>();
+            switcher.color = new Color(0.2f, 0.4f, 0.6f);
+            Engine.Step(0.1f);
+            Assert.Equal(0.4f, sprite.color.g);
+        }
     }
 }
