@@ -16,9 +16,7 @@ public class DropItTutorialPopup : Popup {
 
 	protected override void onShow() {
 		base.onShow();
-		foreach (TutorialType type in System.Enum.GetValues(typeof(TutorialType))) {
-			transform.Find(type.ToString()).gameObject.SetActive(type == tutorialType);
-		}
+		showPanel(tutorialType);
 	}
 
 	public void onCloseClick() {

@@ -16,9 +16,7 @@ public class DropItUnlockPowerupPopup : Popup {
 
 	protected override void onShow() {
 		base.onShow();
-		foreach (power p in System.Enum.GetValues(typeof(power))) {
-			transform.Find(p.ToString()).gameObject.SetActive(p == unlocked);
-		}
+		showPanel(unlocked);
 	}
 
 	public void onCloseClick() {

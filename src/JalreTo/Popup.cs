@@ -26,5 +26,16 @@ namespace JalreTo
 		{
 			gameObject.SetActive(false);
 		}
+
+		/// <summary>
+		/// Shows the child panel named after the selected value of its enum, and hides the others.
+		/// </summary>
+		protected void showPanel(System.Enum selected)
+		{
+			foreach (System.Enum value in System.Enum.GetValues(selected.GetType()))
+			{
+				transform.Find(value.ToString()).gameObject.SetActive(value.Equals(selected));
+			}
+		}
 	}
 }

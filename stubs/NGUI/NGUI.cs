@@ -47,58 +47,69 @@ public class UIProgressBar : MonoBehaviour
     public float value;
 }
 
-/// <summary>Lerps the object's local scale to a target over a duration.</summary>
-public class TweenScale : MonoBehaviour
+/// <summary>Runs a tween over its duration in Update, then turns itself off.</summary>
+public abstract class UITweener : MonoBehaviour
 {
-    Vector3 from, to;
-    float duration, elapsed;
+    protected float duration, elapsed;
 
-    public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
+    protected static T Begin<T>(GameObject go, float duration) where T : UITweener, new()
     {
-        TweenScale tween = go.GetComponent<TweenScale>() ?? go.AddComponent<TweenScale>();
-        tween.from = go.transform.localScale;
-        tween.to = scale;
+        T tween = go.GetComponent<T>() ?? go.AddComponent<T>();
         tween.duration = duration;
         tween.elapsed = 0;
         tween.enabled = true;
         return tween;
     }
 
+    protected abstract void Apply(float t);
+
     void Update()
     {
         elapsed += Time.deltaTime;
-        transform.localScale = Vector3.Lerp(from, to, duration <= 0 ? 1 : elapsed / duration);
+        Apply(duration <= 0 ? 1 : elapsed / duration);
         if (elapsed >= duration)
             enabled = false;
     }
 }
 
-/// <summary>Lerps the widget's colour to a target over a duration.</summary>
-public class TweenColor : MonoBehaviour
+/// <summary>Lerps the object's local scale to a target over a duration.</summary>
+public class TweenScale : UITweener
 {
-    Color from, to;
-    float duration, elapsed;
+    Vector3 from, to;
 
-    public static TweenColor Begin(GameObject go, float duration, Color color)
+    public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
     {
-        TweenColor tween = go.GetComponent<TweenColor>() ?? go.AddComponent<TweenColor>();
-        UIWidget widget = go.GetComponent<UIWidget>();
-        tween.from = widget != null ? widget.color : Color.white;
-        tween.to = color;
-        tween.duration = duration;
-        tween.elapsed = 0;
-        tween.enabled = true;
+        TweenScale tween = Begin<TweenScale>(go, duration);
+        tween.from = go.transform.localScale;
+        tween.to = scale;
         return tween;
     }
 
-    void Update()
+    protected override void Apply(float t)
     {
-        elapsed += Time.deltaTime;
+        transform.localScale = Vector3.Lerp(from, to, t);
+    }
+}
+
+/// <summary>Lerps the widget's colour to a target over a duration.</summary>
+public class TweenColor : UITweener
+{
+    Color from, to;
+
+    public static TweenColor Begin(GameObject go, float duration, Color color)
+    {
+        TweenColor tween = Begin<TweenColor>(go, duration);
+        UIWidget widget = go.GetComponent<UIWidget>();
+        tween.from = widget != null ? widget.color : Color.white;
+        tween.to = color;
+        return tween;
+    }
+
+    protected override void Apply(float t)
+    {
         UIWidget widget = GetComponent<UIWidget>();
         if (widget != null)
-            widget.color = Color.Lerp(from, to, duration <= 0 ? 1 : elapsed / duration);
-        if (elapsed >= duration)
-            enabled = false;
+            widget.color = Color.Lerp(from, to, t);
     }
 }
 
