@@ -108,7 +108,7 @@ namespace Start
                 end--;
             }
             string method = c[end - 1];
-            GameObject target = FindAny(string.Join(" ", c.Skip(1).Take(end - 2)));
+            GameObject target = Engine.FindAny(string.Join(" ", c.Skip(1).Take(end - 2)));
             if (target == null)
                 Console.WriteLine("no such object");
             else
@@ -137,33 +137,6 @@ namespace Start
             Engine.Step(Engine.FrameTime);
         }
 
-        /// <summary>An object of the scene by name or path, active or not.</summary>
-        static GameObject FindAny(string path)
-        {
-            GameObject active = GameObject.Find(path);
-            if (active != null)
-                return active;
-            string[] parts = path.Split('/');
-            foreach (Transform t in Walk(Scene.root.transform))
-            {
-                Transform at = t;
-                bool match = true;
-                for (int i = parts.Length - 1; i >= 0 && match; i--, at = at.parent)
-                    match = at != null && at.name == parts[i];
-                if (match)
-                    return t.gameObject;
-            }
-            return null;
-        }
-
-        static IEnumerable<Transform> Walk(Transform t)
-        {
-            yield return t;
-            foreach (Transform child in t)
-                foreach (Transform d in Walk(child))
-                    yield return d;
-        }
-
         static IEnumerable<GameObject> AllActive()
         {
             return Engine.Objects().Where(go => go.activeInHierarchy);
@@ -184,7 +157,7 @@ namespace Start
             Camera cam = Camera.main;
             Vector3 c = cam.transform.position;
             float halfHeight = cam.orthographicSize, halfWidth = halfHeight * cam.aspect;
-            int minX = Mathf.RoundToInt((float)Math.Ceiling(c.x - halfWidth)), maxX = (int)Math.Floor(c.x + halfWidth);
+            int minX = (int)Math.Ceiling(c.x - halfWidth), maxX = (int)Math.Floor(c.x + halfWidth);
             int minY = (int)Math.Ceiling(c.y - halfHeight), maxY = (int)Math.Floor(c.y + halfHeight);
             Dictionary<(int, int), SpriteRenderer> top = new Dictionary<(int, int), SpriteRenderer>();
             foreach (GameObject go in AllActive())

@@ -51,6 +51,13 @@ namespace UnityEngine
             return GameObject.all.ToList();
         }
 
+        /// <summary>For the host: an object by name or path, an active one first, else a hidden
+        /// one.</summary>
+        public static GameObject FindAny(string path)
+        {
+            return GameObject.Find(path, false) ?? GameObject.Find(path, true);
+        }
+
         /// <summary>For the host: calls a method on every MonoBehaviour of an object, active or
         /// not.</summary>
         public static void CallAll(GameObject go, string method, object value)

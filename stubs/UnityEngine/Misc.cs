@@ -19,7 +19,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, string> values;
-        static string File { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
+        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
 
         static Dictionary<string, string> Values
         {
@@ -28,8 +28,8 @@ namespace UnityEngine
                 if (values == null)
                 {
                     values = new Dictionary<string, string>();
-                    if (System.IO.File.Exists(File))
-                        foreach (string line in System.IO.File.ReadAllLines(File))
+                    if (File.Exists(FilePath))
+                        foreach (string line in File.ReadAllLines(FilePath))
                         {
                             int eq = line.IndexOf('=');
                             if (eq > 0)
@@ -43,7 +43,7 @@ namespace UnityEngine
         static void Write()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
-            System.IO.File.WriteAllLines(File, Values.Select(kv => kv.Key + "=" + kv.Value));
+            File.WriteAllLines(FilePath, Values.Select(kv => kv.Key + "=" + kv.Value));
         }
 
         public static int GetInt(string key, int defaultValue = 0)
@@ -95,7 +95,7 @@ namespace UnityEngine
             if (registered.TryGetValue(path, out Object obj))
                 return obj;
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
-            return System.IO.File.Exists(file) ? new TextAsset { name = path, text = System.IO.File.ReadAllText(file) } : null;
+            return File.Exists(file) ? new TextAsset { name = path, text = File.ReadAllText(file) } : null;
         }
 
         public static T Load<T>(string path) where T : Object

@@ -169,19 +169,22 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value = null)
         {
-            if (!activeInHierarchy)
-                return;
-            foreach (Component c in components.ToArray())
-                if (c is MonoBehaviour mb)
-                    Engine.Call(mb, methodName, value, true);
+            if (activeInHierarchy)
+                Engine.CallAll(this, methodName, value);
         }
 
         public static GameObject Find(string path)
         {
+            return Find(path, false);
+        }
+
+        /// <summary>The first object whose name, and its parents' names, end the path.</summary>
+        internal static GameObject Find(string path, bool includeInactive)
+        {
             string[] parts = path.Trim('/').Split('/');
             foreach (GameObject go in all.ToArray())
             {
-                if (go.destroyed || !go.activeInHierarchy || go.name != parts[parts.Length - 1])
+                if (go.destroyed || (!includeInactive && !go.activeInHierarchy) || go.name != parts[parts.Length - 1])
                     continue;
                 Transform t = go.transform;
                 bool match = true;
