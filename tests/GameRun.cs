@@ -15,6 +15,25 @@ namespace Tests
 
         public const string PastTutorial = "TutoState=14";
 
+        /// <summary>The in-game menu's Settings, then Quit: the quit screen shows.</summary>
+        public const string QuitScreen = "click MenuButton; click Menu/Settings; click Popup_Setting_Custom/Button_Quit; ";
+
+        /// <summary>The quit screen's Yes: the game ends as a loss does.</summary>
+        public const string QuitGame = QuitScreen + "click QuitScreen/Background/Red Button; ";
+
+        /// <summary>Takes the current piece from its slot and holds it at "X Y"; it follows
+        /// slowly at first, hence three seconds.</summary>
+        public static string Hold(string to)
+        {
+            return "down 2.5 -2; move " + to + "; wait 3; ";
+        }
+
+        /// <summary>Holds the current piece at "X Y", then lets it go there.</summary>
+        public static string Drop(string to)
+        {
+            return Hold(to) + "up " + to + "; ";
+        }
+
         public GameRun(params string[] prefs)
         {
             Directory.CreateDirectory(Path.Combine(Data, "ES2"));

@@ -6,19 +6,12 @@ namespace Tests
     /// <summary>Core play, past the tutorial.</summary>
     public class PlayTests
     {
-        const string Drag = "down 2.5 -2; move {0} {1}; wait 3";
-
-        static string DragTo(float x, float y)
-        {
-            return string.Format(System.Globalization.CultureInfo.InvariantCulture, Drag, x, y);
-        }
-
         [Fact]
         public void PlacingShowsShadowsDropsTheBitsAndBringsTheNextPiece()
         {
             GameRun game = new GameRun(GameRun.PastTutorial);
-            game.Run("click PlayButton; wait 0.5; show; " + DragTo(1.5f, 4) + "; show; up 1.5 4; wait 2; show; "
-                + DragTo(1.5f, 0) + "; show; up 1.5 0; wait 1; show; " + DragTo(2.5f, -4) + "; up 2.5 -4; wait 1; show");
+            game.Run("click PlayButton; wait 0.5; show; " + GameRun.Hold("1.5 4") + "show; up 1.5 4; wait 2; show; "
+                + GameRun.Hold("1.5 0") + "show; up 1.5 0; wait 1; show; " + GameRun.Drop("2.5 -4") + "wait 1; show");
             string start = game.After("show");
             string first = GameRun.Row(start, -2).Trim().Substring(2, 2), next = GameRun.Row(start, -2).Trim().Substring(5, 2);
             Assert.Equal(" .ss... ", GameRun.Row(game.After("show", 2), 4));
@@ -44,7 +37,7 @@ namespace Tests
             GameRun game = new GameRun(GameRun.PastTutorial);
             string tap = "down 2.5 -2.5; up 2.5 -2.5; wait 0.5; ";
             game.Run("click PlayButton; wait 0.5; show; " + tap + "show; " + tap + tap + tap + "show; " + tap
-                + DragTo(3f, 2.5f) + "; up 3 2.5; wait 2; show");
+                + GameRun.Drop("3 2.5") + "wait 2; show");
             string flat = GameRun.Row(game.After("show"), -2);
             string turned = game.After("show", 2);
             Assert.Equal(flat[3], GameRun.Cell(turned, 2, -2));
@@ -61,7 +54,7 @@ namespace Tests
             GameRun game = new GameRun(GameRun.PastTutorial);
             game.Board("......", "......", "......", "BB....", "RR....", "BBGY..").Save("current", "4,4");
             string steps = string.Concat(Enumerable.Repeat("wait 0.1; show; ", 12));
-            game.Run("click PlayButton; wait 0.5; " + DragTo(2.5f, 1) + "; up 2.5 1; " + steps + "wait 3; show");
+            game.Run("click PlayButton; wait 0.5; " + GameRun.Drop("2.5 1") + steps + "wait 3; show");
             int[] scores = Enumerable.Range(1, 12).Select(i => int.Parse(GameRun.Label(game.After("show", i), "Score"))).ToArray();
             Assert.Contains(3, scores);
             Assert.All(scores.Zip(scores.Skip(1)), p => Assert.InRange(p.Second - p.First, 0, 1));
@@ -98,7 +91,7 @@ namespace Tests
             {
                 GameRun match = new GameRun(GameRun.PastTutorial, flag);
                 match.Board("......", "......", "......", "......", "......", "RR.GY.").Save("gemsOnGrid", "1,5,0,0,0,0" + string.Concat(Enumerable.Repeat("\n0,0,0,0,0,0", 5))).Save("current", "4,4");
-                match.Run("click PlayButton; wait 0.5; show; " + DragTo(1.5f, 1) + "; up 1.5 1; wait 0.6; show");
+                match.Run("click PlayButton; wait 0.5; show; " + GameRun.Drop("1.5 1") + "wait 0.6; show");
                 Assert.Equal(" c$.GY. ", GameRun.Row(match.After("show"), 0));
                 Assert.Equal("+" + paid, GameRun.Label(match.After("show", 2), "FloatingText(Clone)"));
                 Assert.Equal(paid, match.Prefs()["coins"]);
@@ -123,7 +116,7 @@ namespace Tests
         {
             GameRun game = new GameRun(GameRun.PastTutorial);
             game.Board(GameRun.FullBoard((4, 5), (5, 5))).Save("current", "1,3").Save("dropitscore", "7");
-            game.Run("click PlayButton; wait 0.5; " + DragTo(5, 5) + "; up 5 5; wait 0.5; show; wait 3; show; click PlayButton; wait 0.5; show");
+            game.Run("click PlayButton; wait 0.5; " + GameRun.Drop("5 5") + "wait 0.5; show; wait 3; show; click PlayButton; wait 0.5; show");
             Assert.Equal("No more room!", GameRun.Label(game.After("show"), "LoseScreen/Text"));
             Assert.Contains("audio: LoseExplosion", game.Output);
             string menu = game.After("show", 2);

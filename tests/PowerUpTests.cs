@@ -91,7 +91,7 @@ namespace Tests
         {
             GameRun game = Game("currentGamesToVideo=3", "gamesToVideoBomb=3");
             game.Board("......", "......", "......", "RYVGRY", "GRYVGR", "VYGRVY");
-            game.Run("click PlayButton; wait 0.5; down 2.5 -2; move 1.5 4; wait 3; up 1.5 4; wait 1; show; click Button_Watch; wait 0.2; show");
+            game.Run("click PlayButton; wait 0.5; " + GameRun.Drop("1.5 4") + "wait 1; show; click Button_Watch; wait 0.2; show");
             string offered = GameRun.Label(game.After("show"), "Popups/DropItBoosterOfferPopUp/Booster");
             Assert.Contains(offered, new[] { "GridBomb", "CrossBomb" });
             Assert.Contains("ads: rewarded video", game.After("click Button_Watch"));
@@ -103,7 +103,7 @@ namespace Tests
         public void FinishedGamesUnlockTheBombThenTheCrossBomb()
         {
             GameRun game = new GameRun(GameRun.PastTutorial, "powerup_GridBomb=1", "ClickedBomb=1");
-            string quit = "click MenuButton; click Menu/Settings; click Popup_Setting_Custom/Button_Quit; click QuitScreen/Background/Red Button; wait 2; show; ";
+            string quit = GameRun.QuitGame + "wait 2; show; ";
             game.Run("click PlayButton; wait 0.5; press GridBomb; " + quit + "click DropItUnlockPowerupPopup/Button_Ok; "
                 + "click PlayButton; wait 2; press GridBomb; release GridBomb; " + quit);
             Assert.Contains("not active: GridBomb", game.After("press GridBomb"));

@@ -45,8 +45,8 @@ namespace Tests
         {
             GameRun game = new GameRun(GameRun.PastTutorial, "powerup_Reshuffle=1");
             game.Board("......", "......", "......", "BB....", "RR....", "BBGY..").Save("current", "4,4");
-            game.Run("click PlayButton; wait 0.5; down 2.5 -2; move 2.5 1; wait 3; up 2.5 1; wait 3; click Reshuffle; wait 0.5; "
-                + "click MenuButton; click Menu/Settings; click Popup_Setting_Custom/Button_Quit; click QuitScreen/Background/Red Button; wait 2; quit");
+            game.Run("click PlayButton; wait 0.5; " + GameRun.Drop("2.5 1") + "wait 3; click Reshuffle; wait 0.5; "
+                + GameRun.QuitGame + "wait 2; quit");
             Assert.Equal(1, Count(game.Output, "analytics: Gameplay/Combos/Combos per match/1"));
             Assert.Equal(1, Count(game.Output, "analytics: Gameplay/Booster used per match/Skip per match/1"));
             Assert.Equal(1, Count(game.Output, "analytics: Gameplay/Booster used per match/Bombs per match/0"));
@@ -63,7 +63,7 @@ namespace Tests
         {
             GameRun game = new GameRun(GameRun.PastTutorial);
             game.Board(GameRun.FullBoard((4, 5), (5, 5))).Save("current", "1,3").Save("dropitscore", "41");
-            game.Run("click PlayButton; wait 0.5; show; down 2.5 -2; move 5 5; wait 3; up 5 5; wait 4; show");
+            game.Run("click PlayButton; wait 0.5; show; " + GameRun.Drop("5 5") + "wait 4; show");
             Assert.Equal("Beat my score!", GameRun.Label(game.After("show"), "ShareCamera/BeatMyScore"));
             Assert.Null(GameRun.Label(game.After("show"), "ShareCamera/Score"));
             Assert.Equal("42", GameRun.Label(game.After("show", 2), "ShareCamera/Score"));

@@ -6,8 +6,6 @@ namespace Tests
     /// menu.</summary>
     public class SessionTests
     {
-        const string QuitScreen = "click MenuButton; click Menu/Settings; click Popup_Setting_Custom/Button_Quit; ";
-
         [Fact]
         public void AGameLeftMidwayComesBackAsItWas()
         {
@@ -15,7 +13,7 @@ namespace Tests
             game.Board("......", "......", "......", "......", "YGRVY.", "RVYGRV").Save("bombsUsed", "2").Save("crossUsed", "0")
                 .Save("gemsOnGrid", "1,5,0,0,0,0\n0,0,0,0,0,0\n0,0,0,0,0,0\n0,0,0,0,0,0\n0,0,0,0,0,0\n0,0,0,0,0,0");
             game.Run("click PlayButton; wait 0.5; press GridBomb; move 4 1; wait 0.5; release GridBomb; wait 1; key V; wait 1; "
-                + "down 2.5 -2; move 4.5 3; wait 3; up 4.5 3; wait 2; show; quit");
+                + GameRun.Drop("4.5 3") + "wait 2; show; quit");
             string before = game.After("show");
             game.Run("click PlayButton; wait 0.5; show; press GridBomb; release GridBomb; show");
             string after = game.After("show");
@@ -33,8 +31,8 @@ namespace Tests
         {
             GameRun game = new GameRun(GameRun.PastTutorial);
             game.Board("......", "......", "......", "......", "......", "RVYG..").Save("dropitscore", "12");
-            game.Run("click PlayButton; wait 0.5; " + QuitScreen + "show; click QuitScreen/Background/Green Button; show; "
-                + QuitScreen + "click QuitScreen/Background/Red Button; wait 0.5; show; wait 2; show");
+            game.Run("click PlayButton; wait 0.5; " + GameRun.QuitScreen + "show; click QuitScreen/Background/Green Button; show; "
+                + GameRun.QuitGame + "wait 0.5; show; wait 2; show");
             string quit = game.After("show");
             Assert.Equal("Quit", GameRun.Label(quit, "Popups/QuitScreen/Background/Quit Text"));
             Assert.Equal("Quit this game? Your score will be lost.", GameRun.Label(quit, "Popups/QuitScreen/Background/Text"));

@@ -26,7 +26,7 @@ namespace Tests
         public void KeyKSpinsTheSlotAndTurnsThePieceIntoTokens()
         {
             GameRun game = new GameRun(GameRun.PastTutorial);
-            game.Run("click PlayButton; wait 0.5; key K; show; wait 1.1; down 2.5 -2; move 2.5 2; wait 3; up 2.5 2; wait 2; show");
+            game.Run("click PlayButton; wait 0.5; key K; show; wait 1.1; " + GameRun.Drop("2.5 2") + "wait 2; show");
             Assert.Contains("audio: ReshuffleEffect", game.After("key K"));
             Assert.StartsWith("@ TT ", GameRun.Row(game.After("show"), -2).Trim());
             Assert.Equal(" ..TT.. ", GameRun.Row(game.After("show", 2), 0));
@@ -38,7 +38,7 @@ namespace Tests
             GameRun game = new GameRun(GameRun.PastTutorial);
             game.Board("......", "......", "......", "......", "......", "RR.GY.")
                 .Save("gemsOnGrid", "1,0,0,0,0,0" + string.Concat(Enumerable.Repeat("\n0,0,0,0,0,0", 5))).Save("current", "4,4");
-            game.Run("show; wait 0.5; show; click PlayButton; wait 0.5; down 2.5 -2; move 1.5 1; wait 3; up 1.5 1; wait 0.7; show; wait 0.3; show; wait 1; show");
+            game.Run("show; wait 0.5; show; click PlayButton; wait 0.5; " + GameRun.Drop("1.5 1") + "wait 0.7; show; wait 0.3; show; wait 1; show");
             Assert.Equal('#', GameRun.Cell(game.After("show"), 2, 3));
             Assert.Equal('.', GameRun.Cell(game.After("show", 2), 2, 3));
             string matched = game.After("show", 3);

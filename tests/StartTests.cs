@@ -8,7 +8,7 @@ namespace Tests
         public void PlayShowsTwoPiecesAndTheFirstLandsOnTheBottomRow()
         {
             GameRun game = new GameRun();
-            game.Run("show; click PlayButton; wait 0.5; show; down 2.5 -2; move 2.5 2; wait 3; up 2.5 2; wait 2; show");
+            game.Run("show; click PlayButton; wait 0.5; show; " + GameRun.Drop("2.5 2") + "wait 2; show");
             string menu = game.After("show");
             Assert.Equal(" ...... ", GameRun.Row(menu, 0));
             Assert.Equal("@", GameRun.Row(menu, -2).Trim());

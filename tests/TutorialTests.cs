@@ -6,7 +6,7 @@ namespace Tests
     {
         static string Drag(string to)
         {
-            return "down 2.5 -2; move " + to + "; wait 3; up " + to + "; wait 2; show; ";
+            return GameRun.Drop(to) + "wait 2; show; ";
         }
 
         [Fact]
@@ -15,7 +15,7 @@ namespace Tests
             GameRun game = new GameRun();
             game.Run("click PlayButton; wait 0.5; show; " + Drag("4.5 3") + Drag("2.5 2") + Drag("2.5 3")
                 + "down 2.5 -2.5; up 2.5 -2.5; wait 0.5; show; " + Drag("4 2.5") + Drag("2 2.5")
-                + "down 2.5 -2; move 3.5 2; wait 3; up 3.5 2; wait 0.5; show; wait 3; show; click DropItUnlockPowerupPopup/Button_Ok; click Reshuffle; show; click Button_Free; "
+                + GameRun.Drop("3.5 2") + "wait 0.5; show; wait 3; show; click DropItUnlockPowerupPopup/Button_Ok; click Reshuffle; show; click Button_Free; "
                 + "click Reshuffle; wait 0.5; show; key V; key V; wait 1.5; show");
             string start = game.After("show");
             Assert.Equal("Welcome! / Drag the piece onto the dotted line", GameRun.Label(start, "Tutorial/Label"));
