@@ -83,7 +83,7 @@ namespace Start
             Obj("TorroDorArcade", root).AddComponent<TorroDorArcade>();
             Obj("Audio", root).AddComponent<Audio>().clips = clipNames.Select(n => new AudioClip { name = n, length = 0.3f }).ToArray();
 
-            GameObject camera = Obj("Main Camera", root, 2.5f, 3f);
+            GameObject camera = Obj("Main Camera", root);
             camera.transform.localPosition = new Vector3(2.5f, 3f, -10f);
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>().orthographicSize = 7;
