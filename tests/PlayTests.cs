@@ -37,7 +37,7 @@ namespace Tests
             GameRun game = new GameRun(GameRun.PastTutorial);
             string tap = "down 2.5 -2.5; up 2.5 -2.5; wait 0.5; ";
             game.Run("click PlayButton; wait 0.5; show; " + tap + "show; " + tap + tap + tap + "show; " + tap
-                + GameRun.Drop("3 2.5") + "wait 2; show");
+                + GameRun.Drop("3 2") + "down 2.5 -2; up 2.5 -2; wait 2; show");
             string flat = GameRun.Row(game.After("show"), -2);
             string turned = game.After("show", 2);
             Assert.Equal(flat[3], GameRun.Cell(turned, 2, -2));
@@ -46,6 +46,9 @@ namespace Tests
             string column = game.After("show", 4);
             Assert.Equal(flat[3], GameRun.Cell(column, 3, 1));
             Assert.Equal(flat[4], GameRun.Cell(column, 3, 0));
+            // A tap on the emptied slot does nothing: the next piece arrives flat.
+            Assert.Equal(flat.Substring(6, 2), GameRun.Row(column, -2).Substring(3, 2));
+            Assert.DoesNotContain("error:", game.Output);
         }
 
         [Fact]

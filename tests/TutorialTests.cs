@@ -32,7 +32,7 @@ namespace Tests
             Assert.Equal(" ..RB.. ", GameRun.Row(game.After("show", 6), 0));
             string second = game.After("show", 7);
             Assert.Equal(" ..R... ", GameRun.Row(second, 1));
-            Assert.Equal(" ...::. ", GameRun.Row(second, 2));
+            Assert.Equal(" ..R::. ", GameRun.Row(second, 2));
             Assert.StartsWith("@ RB ", GameRun.Row(second, -2).Trim());
             Assert.Equal(" ..RRB. ", GameRun.Row(game.After("show", 8), 1));
             string matched = game.After("show", 9);

@@ -11,13 +11,15 @@ namespace UnityEngine
 
         public bool OverlapPoint(Vector2 point)
         {
+            if (!live || !enabled)
+                return false;
             Vector3 c = transform.position;
             return System.Math.Abs(point.x - c.x) <= HalfSize.x && System.Math.Abs(point.y - c.y) <= HalfSize.y;
         }
 
-        internal bool Overlaps(Vector3 at, Collider2D other)
+        internal bool Overlaps(Collider2D other)
         {
-            Vector3 o = other.transform.position;
+            Vector3 at = transform.position, o = other.transform.position;
             return System.Math.Abs(at.x - o.x) < HalfSize.x + other.HalfSize.x
                 && System.Math.Abs(at.y - o.y) < HalfSize.y + other.HalfSize.y;
         }
@@ -67,37 +69,50 @@ namespace UnityEngine
     {
         public static float gravity = -9.81f;
 
+        // Pairs of colliders that touched in the last step: their contact has already begun.
+        static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
+
+        // Every falling body moves first, then contacts are found, so bodies falling together
+        // land together. A contact begins when a pair touches that did not in the last step, even
+        // if the body already overlapped it at the start of this step.
         internal static void Simulate(float dt)
         {
             List<Collider2D> colliders = Engine.behaviours.OfType<Collider2D>().Where(c => c.live && c.enabled).ToList();
+            List<(Rigidbody2D body, Vector3 from)> moved = new List<(Rigidbody2D, Vector3)>();
             foreach (Rigidbody2D body in Engine.behaviours.OfType<Rigidbody2D>().ToList())
             {
                 if (!body.live || body.isKinematic)
                     continue;
                 Transform t = body.transform;
-                Vector3 from = t.position;
+                moved.Add((body, t.position));
                 body.velocity = body.velocity + new Vector2(0, gravity * body.gravityScale * dt);
-                Vector3 to = from + (Vector3)(body.velocity * dt);
-                t.position = to;
+                t.position = t.position + (Vector3)(body.velocity * dt);
+            }
+            HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+            foreach ((Rigidbody2D body, Vector3 from) in moved)
+            {
                 Collider2D own = body.GetComponent<Collider2D>();
-                if (own == null || !own.live || !own.enabled)
+                if (body.isKinematic || own == null || !own.live || !own.enabled)
                     continue;
                 foreach (Collider2D other in colliders)
                 {
-                    if (other.gameObject == body.gameObject || !other.live || !other.enabled)
+                    if (other.gameObject == body.gameObject || !other.live || !other.enabled || !own.Overlaps(other))
                         continue;
-                    if (!own.Overlaps(to, other) || own.Overlaps(from, other))
-                        continue;
-                    body.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { gameObject = other.gameObject });
-                    other.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { gameObject = body.gameObject });
+                    if (!touching.Contains((other, own)) && touching.Add((own, other))
+                        && !contacts.Contains((own, other)) && !contacts.Contains((other, own)))
+                    {
+                        body.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { gameObject = other.gameObject });
+                        other.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { gameObject = body.gameObject });
+                    }
                     if (!body.isKinematic)
                     {
-                        t.position = from;
+                        body.transform.position = from;
                         body.velocity = Vector2.zero;
                     }
                     break;
                 }
             }
+            contacts = touching;
         }
     }
 }
