@@ -433,9 +433,6 @@ public class TutorialManager : MonoBehaviour {
 			{
 				PlayerPrefs.SetInt("BombUnlocked",2);
 				Invoke("EnableBomb", 1.5f);
-				// Returns early, so the cross checks are skipped on the round the bomb first
-				// appears.
-				return;
 			}
 			if(PlayerPrefs.GetInt("CrossUnlocked",0) == 0)
 			{

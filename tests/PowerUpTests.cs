@@ -102,15 +102,17 @@ namespace Tests
         [Fact]
         public void FinishedGamesUnlockTheBombThenTheCrossBomb()
         {
-            GameRun game = new GameRun(GameRun.PastTutorial, "powerup_GridBomb=1", "ClickedBomb=1");
+            GameRun game = new GameRun(GameRun.PastTutorial, "powerup_GridBomb=1", "ClickedBomb=1", "powerup_CrossBomb=1");
             string quit = GameRun.QuitGame + "wait 2; show; ";
-            game.Run("click PlayButton; wait 0.5; press GridBomb; " + quit + "click DropItUnlockPowerupPopup/Button_Ok; "
-                + "click PlayButton; wait 2; press GridBomb; release GridBomb; " + quit);
+            game.Run("click PlayButton; wait 0.5; press GridBomb; " + quit + "click DropItUnlockPowerupPopup/Button_Ok");
             Assert.Contains("not active: GridBomb", game.After("press GridBomb"));
             Assert.Equal("Bomb unlocked!", GameRun.Label(game.After("show"), "Popups/DropItUnlockPowerupPopup/bomb/Text"));
-            Assert.DoesNotContain("not active", game.After("press GridBomb", 2));
+            // Started again: the bomb comes after 1.5 s, the cross bomb stays locked.
+            game.Run("click PlayButton; wait 2; press CrossBomb; press GridBomb; release GridBomb; " + quit);
+            Assert.Contains("not active: CrossBomb", game.After("press CrossBomb"));
+            Assert.DoesNotContain("not active", game.After("press GridBomb"));
             Assert.Contains("audio: ErrorEffect", game.After("release GridBomb"));
-            Assert.Equal("Cross bomb unlocked!", GameRun.Label(game.After("show", 2), "Popups/DropItUnlockPowerupPopup/cross/Text"));
+            Assert.Equal("Cross bomb unlocked!", GameRun.Label(game.After("show"), "Popups/DropItUnlockPowerupPopup/cross/Text"));
             Assert.Equal("1", game.Prefs()["CrossUnlocked"]);
         }
 
