@@ -90,8 +90,22 @@ public class Player : MonoBehaviour {
 			return;
 		}
 		DropitSave.instance.SaveBoard();
-		DropitSave.instance.SavePiece(puzzle_piece_container.current_piece, "current");
-		DropitSave.instance.SavePiece(puzzle_piece_container.next_piece, "next");
+		// Between a placement and the turn's end PlacePiece has already saved the pieces.
+		if (puzzle_piece_container.HasCurrentPiece()) {
+			DropitSave.instance.SavePiece(puzzle_piece_container.current_piece, "current");
+			DropitSave.instance.SavePiece(puzzle_piece_container.next_piece, "next");
+		}
+	}
+
+	// What happened since the last turn ended (score, bar, bombs) is kept when the game is left.
+	void OnApplicationPause(bool paused) {
+		if (paused) {
+			SaveGame();
+		}
+	}
+
+	void OnApplicationQuit() {
+		SaveGame();
 	}
 
 	public void EnableUI() {

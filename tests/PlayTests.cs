@@ -119,14 +119,13 @@ namespace Tests
         {
             GameRun game = new GameRun(GameRun.PastTutorial);
             game.Board(GameRun.FullBoard((4, 5), (5, 5))).Save("current", "1,3").Save("dropitscore", "7");
-            game.Run("click PlayButton; wait 0.5; " + GameRun.Drop("5 5") + "wait 0.5; show; wait 3; show; click PlayButton; wait 0.5; show");
+            game.Run("click PlayButton; wait 0.5; " + GameRun.Drop("5 5") + "wait 0.5; show; wait 3; show; pause; click PlayButton; wait 0.5; show");
             Assert.Equal("No more room!", GameRun.Label(game.After("show"), "LoseScreen/Text"));
             Assert.Contains("audio: LoseExplosion", game.Output);
             string menu = game.After("show", 2);
             Assert.Null(GameRun.Label(menu, "LoseScreen/Text"));
             Assert.Equal(" ...... ", GameRun.Row(menu, 5));
-            Assert.False(game.Saved("grid"));
-            Assert.False(game.Saved("dropitscore"));
+            // Neither the lost game's save nor a pause at the menu comes back: the score starts at 0.
             string again = game.After("show", 3);
             Assert.Equal(" ...... ", GameRun.Row(again, 0));
             Assert.Equal("0", GameRun.Label(again, "Score"));

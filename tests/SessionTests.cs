@@ -12,15 +12,17 @@ namespace Tests
             GameRun game = new GameRun(GameRun.PastTutorial, "BombUnlocked=2", "CrossUnlocked=2", "ClickedBomb=1", "powerup_GridBomb=2");
             game.Board("......", "......", "......", "......", "YGRVY.", "RVYGRV").Save("bombsUsed", "2").Save("crossUsed", "0")
                 .Save("gemsOnGrid", "1,5,0,0,0,0\n0,0,0,0,0,0\n0,0,0,0,0,0\n0,0,0,0,0,0\n0,0,0,0,0,0\n0,0,0,0,0,0");
-            game.Run("click PlayButton; wait 0.5; press GridBomb; move 4 1; wait 0.5; release GridBomb; wait 1; key V; wait 1; "
-                + GameRun.Drop("4.5 3") + "wait 2; show; quit");
+            // The bomb comes after the turn's end, so only leaving the game saves it.
+            game.Run("click PlayButton; wait 0.5; key V; wait 1; " + GameRun.Drop("4.5 3") + "wait 2; "
+                + "press GridBomb; move 4 1; wait 0.5; release GridBomb; wait 1; show; pause; quit");
             string before = game.After("show");
             game.Run("click PlayButton; wait 0.5; show; press GridBomb; release GridBomb; show");
             string after = game.After("show");
-            Assert.StartsWith(" c$Y.", GameRun.Row(before, 0));
+            Assert.Equal(" c$Y... ", GameRun.Row(before, 0));
+            Assert.Equal(" YGR... ", GameRun.Row(before, 1));
             foreach (int row in new[] { 0, 1, -2 })
                 Assert.Equal(GameRun.Row(before, row), GameRun.Row(after, row));
-            Assert.Equal("6", GameRun.Label(after, "Score"));
+            Assert.Equal("8", GameRun.Label(after, "Score"));
             Assert.Equal(GameRun.Label(before, "Score"), GameRun.Label(after, "Score"));
             Assert.Equal("50%", GameRun.Label(after, "SpecialBar/%/Current %"));
             Assert.Equal("Only 3 bombs per game!", GameRun.Label(game.After("show", 2), "Tutorial/Label"));
