@@ -86,7 +86,8 @@ public class Player : MonoBehaviour {
 	}
 
 	void SaveGame() {
-		if (!canSave) {
+		// A lost game is not saved: the lose explosion deletes its save.
+		if (!canSave || lost) {
 			return;
 		}
 		DropitSave.instance.SaveBoard();

@@ -119,6 +119,11 @@ namespace Tests
         {
             GameRun game = new GameRun(GameRun.PastTutorial);
             game.Board(GameRun.FullBoard((4, 5), (5, 5))).Save("current", "1,3").Save("dropitscore", "7");
+            // Left while the lose screen shows, the lost board is not saved over the last turn's.
+            string laid = game.Load("grid");
+            game.Run("click PlayButton; wait 0.5; " + GameRun.Drop("5 5") + "wait 0.5; pause; quit");
+            Assert.Equal(laid, game.Load("grid"));
+            game.Save("current", "1,3");
             game.Run("click PlayButton; wait 0.5; " + GameRun.Drop("5 5") + "wait 0.5; show; wait 3; show; pause; click PlayButton; wait 0.5; show");
             Assert.Equal("No more room!", GameRun.Label(game.After("show"), "LoseScreen/Text"));
             Assert.Contains("audio: LoseExplosion", game.Output);
