@@ -98,8 +98,9 @@ namespace UnityEngine
                 {
                     if (other.gameObject == body.gameObject || !other.live || !other.enabled || !own.Overlaps(other))
                         continue;
-                    if (!touching.Contains((other, own)) && touching.Add((own, other))
-                        && !contacts.Contains((own, other)) && !contacts.Contains((other, own)))
+                    bool begins = !Touching(touching, own, other) && !Touching(contacts, own, other);
+                    touching.Add((own, other));
+                    if (begins)
                     {
                         body.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { gameObject = other.gameObject });
                         other.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { gameObject = body.gameObject });
@@ -113,6 +114,11 @@ namespace UnityEngine
                 }
             }
             contacts = touching;
+        }
+
+        static bool Touching(HashSet<(Collider2D, Collider2D)> pairs, Collider2D a, Collider2D b)
+        {
+            return pairs.Contains((a, b)) || pairs.Contains((b, a));
         }
     }
 }
