@@ -16,7 +16,7 @@ public class PuzzleBit : MonoBehaviour {
 		public bool IsValid(){
 			bool validation_status = false;
 			// Valid quantities are 1 to 7, the colour count, so TOKEN is never drawn at random.
-			bool var_valid = (0 < variations_quanity) && (variations_quanity <= (int)VARIATION.NumberOfVariations) ;
+			bool var_valid = (0 < variations_quanity) && (variations_quanity < (int)VARIATION.NumberOfVariations) ;
 			bool points_valid = (points_needed>=0);
 			validation_status = var_valid && points_valid;
 			return validation_status;

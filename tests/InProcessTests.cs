@@ -108,6 +108,13 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void AColourLimitTakesOneToSevenColoursSoTheCountMarkerIsNeverDrawn()
+        {
+            Assert.True(new PuzzleBit.VariationsLimit { variations_quanity = 7 }.IsValid());
+            Assert.False(new PuzzleBit.VariationsLimit { variations_quanity = 8 }.IsValid());
+        }
+
         static int Shown(StringWriter output)
         {
             return System.Text.RegularExpressions.Regex.Matches(output.ToString(), "ads: interstitial").Count;
