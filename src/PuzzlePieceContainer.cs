@@ -518,6 +518,8 @@ public class PuzzlePieceContainer : MonoBehaviour {
 		Object.DestroyObject(current_piece.gameObject);
 		// Cleared, so HasCurrentPiece reports false.
 		current_piece = null;
+		transform.rotation = startRotation;
+		rotation_step = 0;
 
 		swapParticle.SetActive(true);
 		swapParticle.GetComponent<ParticleSystem>().Play();
