@@ -35,8 +35,8 @@ public class ScoreManager : MonoBehaviour {
         timeScore = newTimeScore;
         score_animator.SetBool("isBig",true);
         totalScore += score;
-        StopCoroutine(ScoreAnimation());
-        StartCoroutine(ScoreAnimation());
+        StopCoroutine("ScoreAnimation");
+        StartCoroutine("ScoreAnimation");
     }
 
 	IEnumerator ScoreAnimation()

@@ -220,7 +220,7 @@ namespace UnityEngine
             return t.IsValueType ? Activator.CreateInstance(t) : null;
         }
 
-        static MethodInfo Lookup(Type type, string name)
+        internal static MethodInfo Lookup(Type type, string name)
         {
             if (methods.TryGetValue((type, name), out MethodInfo found))
                 return found;

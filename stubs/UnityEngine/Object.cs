@@ -370,6 +370,19 @@ namespace UnityEngine
             Engine.coroutines.RemoveAll(co => co.routine == routine);
         }
 
+        /// <summary>Starts the coroutine method of that name; StopCoroutine with the name stops it.</summary>
+        public Coroutine StartCoroutine(string methodName)
+        {
+            Coroutine co = StartCoroutine((IEnumerator)Engine.Lookup(GetType(), methodName).Invoke(this, null));
+            co.methodName = methodName;
+            return co;
+        }
+
+        public void StopCoroutine(string methodName)
+        {
+            Engine.coroutines.RemoveAll(co => co.owner == this && co.methodName == methodName);
+        }
+
         public static void print(object message)
         {
             Debug.Log(message);
@@ -380,6 +393,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
+        internal string methodName;
         internal float resumeAt;
         internal int lastFrame;
     }
