@@ -100,7 +100,7 @@ public class SpecialBar : MonoBehaviour {
 		// OnBarComplete silently stops the updates.
 		args.Add( "onupdate", "UpdateBarLerp" );
 		args.Add( "oncomplete", "OnBarComplete" );
-		args.Add( "easytype", iTween.EaseType.easeInCubic );
+		args.Add( "easetype", iTween.EaseType.easeInCubic );
 
 		iTween.ValueTo( gameObject, args );
 
