@@ -20,6 +20,7 @@ public class AdsManager : MonoBehaviour {
     DateTime last_interstitial_timestamp;
 
     static string LAST_INTERSTITIAL_TIMESTAMP_KEY = "last_interstitial_timestamp";
+    static string INTERSTITIAL_SHOWN_TODAY_KEY = "interstitial_shown_today";
 
      void Awake () 
     {
@@ -32,6 +33,7 @@ public class AdsManager : MonoBehaviour {
     void Start () {
           GameManager.instance.resetPressedEvent.AddListener (ShowInterstitialIfPossible);
           GameManager.instance.closedRouletteReward.AddListener (ShowInterstitialIfPossible);
+          interstitial_shown_today = PlayerPrefs.GetInt (INTERSTITIAL_SHOWN_TODAY_KEY);
           LoadState ();
     }
 
@@ -39,6 +41,7 @@ public class AdsManager : MonoBehaviour {
         // ToBinary keeps the DateTimeKind, so FromBinary gives back the same local time. The long
         // is written as a string.
         PlayerPrefs.SetString (LAST_INTERSTITIAL_TIMESTAMP_KEY, last_interstitial_timestamp.ToBinary ().ToString ());
+        PlayerPrefs.SetInt (INTERSTITIAL_SHOWN_TODAY_KEY, interstitial_shown_today);
     }
 
     void LoadState () {
@@ -47,7 +50,8 @@ public class AdsManager : MonoBehaviour {
             long last_timestamp = Convert.ToInt64 (PlayerPrefs.GetString (LAST_INTERSTITIAL_TIMESTAMP_KEY));
             last_interstitial_timestamp = DateTime.FromBinary (last_timestamp);
             // Days counts whole elapsed days, so a gap under 24 hours keeps the state even across
-            // midnight. Only the timestamp is persisted; both counts start at zero on each launch.
+            // midnight. The day's count is saved with the timestamp and read back in Start; the
+            // session count starts at zero on each launch.
             if ((DateTime.Now - last_interstitial_timestamp).Days >0 ) {
                 ResetState ();
             }
@@ -59,6 +63,7 @@ public class AdsManager : MonoBehaviour {
         // MinValue marks that no ad has been shown, which the time cap check always lets through.
         last_interstitial_timestamp = DateTime.MinValue;
         PlayerPrefs.DeleteKey (LAST_INTERSTITIAL_TIMESTAMP_KEY);
+        PlayerPrefs.DeleteKey (INTERSTITIAL_SHOWN_TODAY_KEY);
     }
 
     void OnApplicationQuit () {
