@@ -57,8 +57,8 @@ public class DropitSave : MonoBehaviour {
         ES2.Save2DArray(saveGemsOnGridArray, "gemsOnGrid");
         ES2.Save(TorroDorArcade.instance.getScore(), "dropitscore");
 
-        ES2.Save(SpecialBar.instace.realValue, "valueBar");
-        ES2.Save(SpecialBar.instace.currentLevel, "currentBarLevel");
+        ES2.Save(SpecialBar.instance.realValue, "valueBar");
+        ES2.Save(SpecialBar.instance.currentLevel, "currentBarLevel");
 
         ES2.Save(Player.instance.puzzle_piece_container.bombsUsed, "bombsUsed");
         ES2.Save(Player.instance.puzzle_piece_container.crossUsed, "crossUsed");
@@ -219,7 +219,7 @@ public class DropitSave : MonoBehaviour {
 
         // The bar is restored only when both its value and its level exist.
         if(ES2.Exists("valueBar") && ES2.Exists("currentBarLevel")) {
-            SpecialBar.instace.UpdateBarSave(ES2.Load<float>("valueBar"), ES2.Load<int>("currentBarLevel"));
+            SpecialBar.instance.UpdateBarSave(ES2.Load<float>("valueBar"), ES2.Load<int>("currentBarLevel"));
         }
     }
 

@@ -147,7 +147,7 @@ public class Player : MonoBehaviour {
 		PuzzlePiece.reset();
 		PuzzleGrid.instance.reset();
 		puzzle_piece_container.reset();
-		SpecialBar.instace.reset();
+		SpecialBar.instance.reset();
 		TutorialManager.instance.OnReset();
 		PowerUpsManager.instance.DisablePowerUps();
 		PuzzleGrid.instance.AddCurrentGameToVideoBomb();

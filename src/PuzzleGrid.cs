@@ -279,7 +279,7 @@ public class PuzzleGrid : MonoBehaviour {
                 }
 
                 ScoreManager.instance.AddScore(matchesCount, 0.1f);
-                SpecialBar.instace.AddPoint(matchesCount);
+                SpecialBar.instance.AddPoint(matchesCount);
 
                 if (coinsMatched > 0) {
                     // With a duplicate, matched coins are doubled. For example, one super coin

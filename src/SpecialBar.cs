@@ -8,7 +8,7 @@ using System.Collections;
 public class SpecialBar : MonoBehaviour {
 
 	[HideInInspector]
-	public static SpecialBar instace;
+	public static SpecialBar instance;
 	public UIProgressBar progBar;
 	public int[] maxBarLevels;
 	public int currentLevel;
@@ -26,7 +26,7 @@ public class SpecialBar : MonoBehaviour {
 
 	void Awake () {
 
-		instace = this;
+		instance = this;
 
 		progBar = GetComponent<UIProgressBar> ();
 
