@@ -187,9 +187,10 @@ public class DropitSave : MonoBehaviour {
             return;
         }
 
-        int[] intGrid = ES2.LoadArray<int>(id);
-        // A first value of 9 restores the piece with MakeRainbowPiece instead of setting each bit.
-        if (intGrid[0] == 9)
+        int[] variations = ES2.LoadArray<int>(id);
+        // A first value of TOKEN restores the piece with MakeRainbowPiece instead of setting each
+        // bit.
+        if (variations[0] == (int)PuzzleBit.VARIATION.TOKEN)
         {
             piece.MakeRainbowPiece();
         }
@@ -198,8 +199,8 @@ public class DropitSave : MonoBehaviour {
             PuzzleBit left_bit = piece.GetLeftBit();
             PuzzleBit right_bit = piece.GetRightBit();
 
-            left_bit.SetVariation((PuzzleBit.VARIATION)intGrid[0]);
-            right_bit.SetVariation((PuzzleBit.VARIATION)intGrid[1]);
+            left_bit.SetVariation((PuzzleBit.VARIATION)variations[0]);
+            right_bit.SetVariation((PuzzleBit.VARIATION)variations[1]);
         }
     }
 

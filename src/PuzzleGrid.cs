@@ -479,12 +479,12 @@ public class PuzzleGrid : MonoBehaviour {
     }
 
     /// <summary>
-    /// The game continues only if every active bit has settled and every empty top-row cell lacks
+    /// The game is lost only if every active bit has settled and every empty top-row cell lacks
     /// room for a two-cell piece. Room means either the cell below it or the cell to its right is
     /// empty. Any bit still moving makes this return false.
     /// </summary>
     public bool CheckLooseCondition() {
-        bool can_continue = true;
+        bool game_lost = true;
 
         if (AreAllBitsPositioned() == true) {
             int top_most_position = rows_number - 1;
@@ -493,16 +493,16 @@ public class PuzzleGrid : MonoBehaviour {
                 if (_grid[top_most_position, i] == null) {
                     //Can place next piece in this position ?
                     if (_grid[top_most_position - 1, i] == null || (i+1 < columns_number && _grid[top_most_position, i + 1] == null)) {
-                        can_continue = false;
+                        game_lost = false;
                         break;
                     }
                 }
             }
         } else {
-            can_continue = false;
+            game_lost = false;
         }
 
-        return can_continue;
+        return game_lost;
     }
 
     public void LoseExplosion() {

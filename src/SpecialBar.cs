@@ -13,7 +13,7 @@ public class SpecialBar : MonoBehaviour {
 	public int[] maxBarLevels;
 	public int currentLevel;
 	public GameObject popUpJoker; 
-	private int currentLen;
+	private int currentColorIndex;
 	private UISprite fillVar;
 	public float colorTime;
 	public PuzzlePieceContainer piece_container;
@@ -109,7 +109,7 @@ public class SpecialBar : MonoBehaviour {
 	/// <summary>
 	/// Returns true only when neither the fill animation nor the drain animation is running.
 	/// </summary>
-	public bool OnAnimation(){
+	public bool IsIdle(){
 		if (onTokenBarAnimation == false && onFinishAnim == false) {
 			return true;
 		}
@@ -186,17 +186,17 @@ public class SpecialBar : MonoBehaviour {
 
 	IEnumerator ColorTransition(){
 
-		TweenColor.Begin (fillVar.gameObject, colorTime, PopUpsColors.instance.cColor[currentLen]);
+		TweenColor.Begin (fillVar.gameObject, colorTime, PopUpsColors.instance.cColor[currentColorIndex]);
 
 		yield return new WaitForSeconds (colorTime);
 		
-		currentLen++;
+		currentColorIndex++;
 
-		if (currentLen >= PopUpsColors.instance.cColor.Length) {
-			currentLen = 0;
+		if (currentColorIndex >= PopUpsColors.instance.cColor.Length) {
+			currentColorIndex = 0;
 		}
 
-		TweenColor.Begin (fillVar.gameObject, colorTime, PopUpsColors.instance.cColor[currentLen]);
+		TweenColor.Begin (fillVar.gameObject, colorTime, PopUpsColors.instance.cColor[currentColorIndex]);
 
 		// Restarts itself, so the fill colour cycles through cColor with no end, wrapping to index
 		// 0.
@@ -206,16 +206,16 @@ public class SpecialBar : MonoBehaviour {
 
 	public void AddColor(){
 
-		currentLen++;
+		currentColorIndex++;
 
 		Debug.Log("ChangeColor");
 		
-		if(currentLen >= PopUpsColors.instance.cColor.Length) {
-			currentLen = 0;
+		if(currentColorIndex >= PopUpsColors.instance.cColor.Length) {
+			currentColorIndex = 0;
 		}
 
 		// oncomplete calls AddColor again, so one call starts a colour cycle that steps every 2 s.
-		iTween.ColorTo(transform.GetChild(0).gameObject,iTween.Hash("color",PopUpsColors.instance.cColor[currentLen],"time",2f, "oncomplete", "AddColor", "easetype", iTween.EaseType.easeInOutCubic));
+		iTween.ColorTo(transform.GetChild(0).gameObject,iTween.Hash("color",PopUpsColors.instance.cColor[currentColorIndex],"time",2f, "oncomplete", "AddColor", "easetype", iTween.EaseType.easeInOutCubic));
 
 	}
 
