@@ -22,7 +22,7 @@ public class GemShake : MonoBehaviour {
 
 	IEnumerator ShakeGem() {
 		yield return new WaitForSeconds(shakeTime);
-		(this).GetComponent<Animator>().SetTrigger("GemShake");
+		GetComponent<Animator>().SetTrigger("GemShake");
 		shakeTime = Random.Range(3, 6); 
 		// Each shake starts the next wait. Disabling the object stops the chain, and OnEnable
 		// starts a fresh one.

@@ -101,14 +101,14 @@ public class Motivator : MonoBehaviour {
     }
 
     void performMotivationWorld(UIWidget item, Vector3 world_position, string animation = "default", float minScale = 0.15f, float maxScale = 0.35f) {
-        Vector2 finalPosition = (Vector2)mainCamera.WorldToScreenPoint(world_position);
+        Vector2 finalPosition = mainCamera.WorldToScreenPoint(world_position);
         // Screen pixels are scaled to the UIRoot manual size, then shifted so the origin is the
         // centre. For example, x 810 on a 1080-wide screen with manualWidth 720 gives 540, then
         // 180.
-        finalPosition.x = ((float)finalPosition.x / (float)Screen.width) * motivatorUI.GetComponent<UIRoot>().manualWidth;
+        finalPosition.x = (finalPosition.x / Screen.width) * motivatorUI.GetComponent<UIRoot>().manualWidth;
         finalPosition.x -= motivatorUI.GetComponent<UIRoot>().manualWidth / 2f;
 
-        finalPosition.y = ((float)finalPosition.y / (float)Screen.height) * motivatorUI.GetComponent<UIRoot>().manualHeight;
+        finalPosition.y = (finalPosition.y / Screen.height) * motivatorUI.GetComponent<UIRoot>().manualHeight;
         finalPosition.y -= motivatorUI.GetComponent<UIRoot>().manualHeight / 2f;
 
         performMotivation(item, finalPosition, animation, minScale, maxScale);
@@ -124,8 +124,8 @@ public class Motivator : MonoBehaviour {
             // Restoring the native size before scaling stops the shrink from compounding each time
             // an item is reused. For example, 200 px at scale 0.5 gives 100 px.
             item.MakePixelPerfect();
-            item.width = (int)((float)item.width * scale);
-            item.height = (int)((float)item.height * scale);
+            item.width = (int)(item.width * scale);
+            item.height = (int)(item.height * scale);
 
             item.transform.parent.localPosition = new Vector2(position.x, position.y);
 

@@ -14,12 +14,10 @@ public class PuzzleBit : MonoBehaviour {
 		public int points_needed;
 		public int variations_quanity;
 		public bool IsValid(){
-			bool validation_status = false;
 			// Valid quantities are 1 to 7, the colour count, so TOKEN is never drawn at random.
 			bool var_valid = (0 < variations_quanity) && (variations_quanity < (int)VARIATION.NumberOfVariations) ;
 			bool points_valid = (points_needed>=0);
-			validation_status = var_valid && points_valid;
-			return validation_status;
+			return var_valid && points_valid;
 		}
 	}
 	public VariationsLimit[] var_limit_per_points;
@@ -182,8 +180,7 @@ public class PuzzleBit : MonoBehaviour {
 	public static VARIATION getRandomVariation(){
 		// Random.Range with ints excludes the upper bound, so a limit of 5 yields values 1 to 4
 		// and never NONE; the +1 in the limit makes the configured quantity inclusive.
-		VARIATION retVal = (VARIATION)Random.Range(1,variations_limit);
-		return retVal;
+		return (VARIATION)Random.Range(1,variations_limit);
 	}
 	
 	private void OnDisable()

@@ -336,7 +336,7 @@ public class PuzzleGrid : MonoBehaviour {
                         GameObject _search = GetBitAtPosition(_k.localPosition.x + i, _k.localPosition.y + j);
                         if (_search != null) {
                             if (_search.GetComponent<PuzzleBit>().variation == PuzzleBit.VARIATION.TOKEN || _search.GetComponent<PuzzleBit>().variation == col) {
-                                if (!bit.matched.Contains(_search) && !bit.possibleMatches.Contains(_search) && !bit.matched.Contains(_search)) {
+                                if (!bit.matched.Contains(_search) && !bit.possibleMatches.Contains(_search)) {
                                     bit.possibleMatches.Add(_search);
                                 }
                             }
@@ -638,7 +638,6 @@ public class PuzzleGrid : MonoBehaviour {
     /// only the inner loop, which changes nothing in the result.
     /// </summary>
     public bool BombCanBePlaced(Vector3 world_position) {
-        bool can_be_placed = false;
         var pos = GetSnappedPosition(world_position);
 
         bool is_in_bounds = IsInBounds(world_position);
@@ -653,14 +652,11 @@ public class PuzzleGrid : MonoBehaviour {
             }
         }
 
-        can_be_placed = is_in_bounds && has_neighbours;
-
-        return can_be_placed;
+        return is_in_bounds && has_neighbours;
     }
 
     public bool CrossCanBePlaced(Vector3 world_position)
     {
-        bool can_be_placed = false;
         var pos = GetSnappedPosition(world_position);
 
         bool is_in_bounds = IsInBounds(world_position);
@@ -683,9 +679,7 @@ public class PuzzleGrid : MonoBehaviour {
             }
         }
 
-        can_be_placed = is_in_bounds && has_neighbours;
-
-        return can_be_placed;
+        return is_in_bounds && has_neighbours;
     }
 
     public bool IsInBounds(Vector3 world_position) {

@@ -184,8 +184,6 @@ public class PuzzlePiece : MonoBehaviour {
 
 	public bool hasOnlyOneColor()
 	{
-		bool ret = false;
-		ret = GetLeftBit().variation == GetRightBit().variation;
-		return ret;
+		return GetLeftBit().variation == GetRightBit().variation;
 	}
 }

@@ -123,7 +123,7 @@ public class PuzzlePieceContainer : MonoBehaviour {
                     shadow0.transform.position = PuzzleGrid.instance.transform.TransformPoint(shadowPos0);
 
                     Vector3 shadowPos1 = current_piece.GetRightBit().transform.position;
-                    shadowPos1 = PuzzleGrid.instance.GetSnappedPosition(shadowPos1); ;
+                    shadowPos1 = PuzzleGrid.instance.GetSnappedPosition(shadowPos1);
                     shadow1.transform.position = PuzzleGrid.instance.transform.TransformPoint(shadowPos1);
 
                     shadow0.SetActive(true);
@@ -160,10 +160,7 @@ public class PuzzlePieceContainer : MonoBehaviour {
 				return;
 			}
 
-			Vector3 mousePosWorld = Vector3.zero;
-			Vector3 mouseOldPosWorld = Vector3.zero;
-			mousePosWorld =  Camera.main.ScreenToWorldPoint(new Vector3(mousePosOff.x, mousePosOff.y, 0));
-			mouseOldPosWorld =  Camera.main.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, 0));
+			Vector3 mousePosWorld =  Camera.main.ScreenToWorldPoint(new Vector3(mousePosOff.x, mousePosOff.y, 0));
 
 			if ( mouseDown ) {
 				if (!Player.instance.canMovePiece) {
@@ -376,8 +373,7 @@ public class PuzzlePieceContainer : MonoBehaviour {
 							new Vector2( Input.GetTouch(0).position.x, Input.GetTouch(0).position.y + yOffset) :
 							new Vector2( Input.mousePosition.x, Input.mousePosition.y + yOffset);
 
-		Vector3 mousePosWorld = Vector3.zero;
-		mousePosWorld =  Camera.main.ScreenToWorldPoint(new Vector3(mousePosOff.x, mousePosOff.y, 0));
+		Vector3 mousePosWorld =  Camera.main.ScreenToWorldPoint(new Vector3(mousePosOff.x, mousePosOff.y, 0));
 		
 		// The count is checked again at release. If it fails, the error sound and animation play
 		// and nothing is consumed.
@@ -458,8 +454,7 @@ public class PuzzlePieceContainer : MonoBehaviour {
 							new Vector2( Input.GetTouch(0).position.x, Input.GetTouch(0).position.y + yOffset) :
 							new Vector2( Input.mousePosition.x, Input.mousePosition.y + yOffset);
 
-		Vector3 mousePosWorld = Vector3.zero;
-		mousePosWorld =  Camera.main.ScreenToWorldPoint(new Vector3(mousePosOff.x, mousePosOff.y, 0));
+		Vector3 mousePosWorld =  Camera.main.ScreenToWorldPoint(new Vector3(mousePosOff.x, mousePosOff.y, 0));
 		
 		// As in FinishBombing: nothing is consumed unless a CrossBomb is owned and the grid
 		// accepts the position.

@@ -158,9 +158,7 @@ public class SpecialBar : MonoBehaviour {
 
 		progBar.value = val;
 
-		int a = Mathf.RoundToInt(val*100);
-
-		currentPer.text = a.ToString() + "%";
+		currentPer.text = Mathf.RoundToInt(val*100).ToString() + "%";
 	}
 
 	public void reset(){
