@@ -86,7 +86,7 @@ public class DropitSave : MonoBehaviour {
         {
             for (int c = 0; c < cols; c++)
             {
-                if(saveGrid[r, c] == 0){
+                if(saveGrid[r, c] == PuzzleBit.VARIATION.NONE){
                     continue;
                 }
 
